@@ -26,8 +26,15 @@ namespace Velbelio.DataRecovery.AutoUpdateUtil
                 if (File.Exists(appFolder + "\\update"))
                 {                    
                     DirectoryInfo dir = new DirectoryInfo(appFolder);                    
-                    updateFolder(dir);
-                    File.Delete(appFolder + "\\update");
+                    try
+                    {
+                        updateFolder(dir);
+                        File.Delete(appFolder + "\\update");
+                    }
+                    catch (Exception)
+                    {
+                        // A failed swap keeps the marker; DataRecovery.exe still starts below.
+                    }
                     Process.Start(appFolder + "\\" + "DataRecovery.exe");                    
                 }
                 else

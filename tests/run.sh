@@ -25,6 +25,7 @@ check "no marker" "$started"
 setup; touch "$dir/update"; mkdir "$dir/taken"; echo new > "$dir/taken.upd.pending"
 launch
 check "failed swap" '[[ -e $dir/update && $rc == 0 ]]'
+check "failed swap" "$started"
 
 echo "$passed passed, $failed failed"
 ((failed == 0))
